@@ -1,0 +1,101 @@
+// Stand-in for Android.Hardware: the device's cameras as the host sets them (Device.Cameras).
+// A frame is a blank placeholder JPEG.
+using System.Drawing.Imaging;
+using System.IO;
+using Android.Graphics;
+
+namespace Android.Hardware
+{
+    public enum CameraFacing
+    {
+        Back = 0,
+        Front = 1
+    }
+
+    public class Camera
+    {
+        private bool released;
+
+        public bool Previewing { get; private set; }
+        public int DisplayOrientation { get; private set; }
+
+        public static int NumberOfCameras => Device.Cameras.Count;
+
+        public static void GetCameraInfo(int cameraId, CameraInfo cameraInfo) => cameraInfo.Facing = Device.Cameras[cameraId];
+
+        public static Camera Open(int cameraId)
+        {
+            if (cameraId >= Device.Cameras.Count)
+                throw new Java.Lang.RuntimeException("Fail to connect to camera service");
+            return new Camera();
+        }
+
+        private void CheckNotReleased()
+        {
+            if (released)
+                throw new Java.Lang.RuntimeException("Camera is being used after Camera.release() was called");
+        }
+
+        public void SetDisplayOrientation(int degrees)
+        {
+            CheckNotReleased();
+            DisplayOrientation = degrees;
+        }
+
+        public void SetPreviewTexture(SurfaceTexture surfaceTexture)
+        {
+            CheckNotReleased();
+            surfaceTexture.Camera = this;
+        }
+
+        public void StartPreview()
+        {
+            CheckNotReleased();
+            Previewing = true;
+        }
+
+        public void StopPreview()
+        {
+            CheckNotReleased();
+            Previewing = false;
+        }
+
+        public void Release()
+        {
+            released = true;
+            Previewing = false;
+        }
+
+        /// <summary>Stops the preview and hands a JPEG frame to the callback on the UI thread.</summary>
+        public void TakePicture(IShutterCallback shutter, IPictureCallback raw, IPictureCallback jpeg)
+        {
+            CheckNotReleased();
+            if (!Previewing || Device.CameraFails)
+                throw new Java.Lang.RuntimeException("takePicture failed");
+            Previewing = false;
+            byte[] frame;
+            using (var image = new System.Drawing.Bitmap(640, 480))
+            using (var stream = new MemoryStream())
+            {
+                image.Save(stream, ImageFormat.Jpeg);
+                frame = stream.ToArray();
+            }
+            Device.Post(() => jpeg.OnPictureTaken(frame, this));
+        }
+
+        public class CameraInfo
+        {
+            public CameraFacing Facing { get; set; }
+        }
+
+        public interface IPictureCallback
+        {
+            void OnPictureTaken(byte[] data, Camera camera);
+        }
+
+        public interface IShutterCallback
+        {
+            void OnShutter();
+        }
+    }
+}
