@@ -166,13 +166,13 @@ namespace ClockInOut
 		{
 			
 			// aapt resource value: 0x7f030000
-			public const int administration = 2130903040;
+			public const int Administration = 2130903040;
 			
 			// aapt resource value: 0x7f030001
 			public const int layout1 = 2130903041;
 			
 			// aapt resource value: 0x7f030002
-			public const int support = 2130903042;
+			public const int Support = 2130903042;
 			
 			static Layout()
 			{
@@ -282,6 +282,48 @@ namespace ClockInOut
 			
 			// aapt resource value: 0x7f050000
 			public const int app_name = 2131034112;
+			
+			// aapt resource value: 0x7f050021
+			public const int jp_CLOCK_IN_FOR = 2131034145;
+			
+			// aapt resource value: 0x7f050022
+			public const int jp_CLOCK_OUT_FOR = 2131034146;
+			
+			// aapt resource value: 0x7f050023
+			public const int jp_ERROR = 2131034147;
+			
+			// aapt resource value: 0x7f050024
+			public const int jp_IN_OUT = 2131034148;
+			
+			// aapt resource value: 0x7f050025
+			public const int jp_but_photo_failed = 2131034149;
+			
+			// aapt resource value: 0x7f050026
+			public const int jp_clockin_details = 2131034150;
+			
+			// aapt resource value: 0x7f050027
+			public const int jp_clockout_details = 2131034151;
+			
+			// aapt resource value: 0x7f050028
+			public const int jp_current_clockin = 2131034152;
+			
+			// aapt resource value: 0x7f050029
+			public const int jp_current_clockout = 2131034153;
+			
+			// aapt resource value: 0x7f05002a
+			public const int jp_failed_to_clock = 2131034154;
+			
+			// aapt resource value: 0x7f05002b
+			public const int jp_lookup_employee_failed = 2131034155;
+			
+			// aapt resource value: 0x7f05002c
+			public const int jp_missing_timesheet_type = 2131034156;
+			
+			// aapt resource value: 0x7f05002d
+			public const int jp_notfound = 2131034157;
+			
+			// aapt resource value: 0x7f05002e
+			public const int jp_worked_time = 2131034158;
 			
 			// aapt resource value: 0x7f050001
 			public const int something = 2131034113;
