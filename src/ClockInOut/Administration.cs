@@ -192,7 +192,7 @@ namespace ClockInOut
             if (string.IsNullOrEmpty(regularTimeId))
                 Dialogs.DisplayAlertOK(GetString(Resource.String.FatalError), GetString(Resource.String.CouldNotGetRegularTimeId), this);
 
-            return regularTimeId;
+            return regularTimeId ?? "";
         }
 
         /// <summary>
