@@ -101,7 +101,7 @@ namespace Android.App
         public void PressPositive()
         {
             Dismiss();
-            positiveHandler?.Invoke(this, new DialogClickEventArgs(-1));
+            positiveHandler?.Invoke(this, new DialogClickEventArgs());
         }
 
         public class Builder

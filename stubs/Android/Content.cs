@@ -116,12 +116,6 @@ namespace Android.Content
 
     public class DialogClickEventArgs : EventArgs
     {
-        public int Which { get; }
-
-        public DialogClickEventArgs(int which)
-        {
-            Which = which;
-        }
     }
 }
 

@@ -48,7 +48,7 @@ namespace Android
             App = app;
             Crash = null;
             strings = XDocument.Load(AppFile("Resources", "values", "Strings.xml")).Root.Elements("string")
-                .ToDictionary(s => (string)s.Attribute("name"), s => s.Value.Replace("\\'", "'").Replace("\\\"", "\"").Replace("\\n", "\n"));
+                .ToDictionary(s => (string)s.Attribute("name"), s => s.Value.Replace("\\'", "'"));
             Directory.CreateDirectory(DataDir);
             queue = new BlockingCollection<Action>();
             uiThread = new Thread(Loop) { IsBackground = true, Name = "main" };
@@ -174,7 +174,6 @@ namespace Android
             string Attr(string name) => (string)element.Attribute(AndroidNs + name);
             if (Attr("id") != null) view.Id = ResourceId("Id", Attr("id").Split('/')[1]);
             if (Attr("visibility") == "invisible") view.Visibility = ViewStates.Invisible;
-            if (Attr("visibility") == "gone") view.Visibility = ViewStates.Gone;
             if (view is Widget.TextView text)
             {
                 text.Text = Attr("text") ?? "";

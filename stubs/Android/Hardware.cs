@@ -17,7 +17,6 @@ namespace Android.Hardware
         private bool released;
 
         public bool Previewing { get; private set; }
-        public int DisplayOrientation { get; private set; }
 
         public static int NumberOfCameras => Device.Cameras.Count;
 
@@ -36,11 +35,7 @@ namespace Android.Hardware
                 throw new Java.Lang.RuntimeException("Camera is being used after Camera.release() was called");
         }
 
-        public void SetDisplayOrientation(int degrees)
-        {
-            CheckNotReleased();
-            DisplayOrientation = degrees;
-        }
+        public void SetDisplayOrientation(int degrees) => CheckNotReleased();
 
         public void SetPreviewTexture(SurfaceTexture surfaceTexture)
         {

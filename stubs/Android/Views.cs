@@ -9,8 +9,7 @@ namespace Android.Views
     public enum ViewStates
     {
         Visible = 0,
-        Invisible = 4,
-        Gone = 8
+        Invisible = 4
     }
 
     [Flags]
@@ -46,9 +45,7 @@ namespace Android.Views
 
     public class Window
     {
-        public WindowManagerFlags Flags { get; private set; }
-
-        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
+        public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) { }
     }
 
     public interface IWindowManager
@@ -144,14 +141,7 @@ namespace Android.Views
             public const int MatchParent = -1;
             public const int WrapContent = -2;
 
-            public int Width { get; set; }
-            public int Height { get; set; }
-
-            public LayoutParams(int width, int height)
-            {
-                Width = width;
-                Height = height;
-            }
+            public LayoutParams(int width, int height) { }
         }
     }
 

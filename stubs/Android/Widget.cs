@@ -18,9 +18,8 @@ namespace Android.Widget
         public LinearLayout(Context context) : base(context) { }
 
         public Orientation Orientation { get; set; }
-        public GravityFlags Gravity { get; private set; }
 
-        public void SetGravity(GravityFlags gravity) => Gravity = gravity;
+        public void SetGravity(GravityFlags gravity) { }
 
         public new class LayoutParams : ViewGroup.LayoutParams
         {
@@ -82,7 +81,7 @@ namespace Android.Widget
             {
                 if (isChecked == value) return;
                 isChecked = value;
-                CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value));
+                CheckedChange?.Invoke(this, new CheckedChangeEventArgs());
             }
         }
 
@@ -96,12 +95,6 @@ namespace Android.Widget
 
         public class CheckedChangeEventArgs : EventArgs
         {
-            public bool IsChecked { get; }
-
-            public CheckedChangeEventArgs(bool isChecked)
-            {
-                IsChecked = isChecked;
-            }
         }
     }
 
