@@ -1,6 +1,5 @@
 // Stand-in for Android.App: the members the app calls, run by Device.
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
 using Android.OS;
@@ -46,18 +45,8 @@ namespace Android.App
 
         internal void SurfacesAvailable(int width, int height)
         {
-            foreach (TextureView view in Views(Content).OfType<TextureView>())
+            foreach (TextureView view in Device.Views(Content).OfType<TextureView>())
                 view.SurfaceTextureListener?.OnSurfaceTextureAvailable(view.SurfaceTexture, width, height);
-        }
-
-        private static IEnumerable<View> Views(View view)
-        {
-            if (view == null) yield break;
-            yield return view;
-            if (view is ViewGroup group)
-                for (int i = 0; i < group.ChildCount; i++)
-                    foreach (View child in Views(group.GetChildAt(i)))
-                        yield return child;
         }
 
         public bool RequestWindowFeature(WindowFeatures featureId) => true;

@@ -165,6 +165,17 @@ namespace Android
 
         internal static string GetString(int id) => strings[ResourceName("String", id)];
 
+        /// <summary>The view and all views below it, in order.</summary>
+        public static IEnumerable<View> Views(View view)
+        {
+            if (view == null) yield break;
+            yield return view;
+            if (view is ViewGroup group)
+                for (int i = 0; i < group.ChildCount; i++)
+                    foreach (View child in Views(group.GetChildAt(i)))
+                        yield return child;
+        }
+
         internal static View Inflate(int layoutId, Context context) =>
             Inflate(XDocument.Load(AppFile("Resources", "layout", ResourceName("Layout", layoutId) + ".xml")).Root, context);
 

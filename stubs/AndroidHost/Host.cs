@@ -103,24 +103,12 @@ namespace AndroidHost
         }
 
         /// <summary>The views on the top activity's screen that are not layouts, in order.</summary>
-        public static List<View> Views()
-        {
-            var views = new List<View>();
-            void Walk(View view)
-            {
-                if (view is ViewGroup group)
-                    for (int i = 0; i < group.ChildCount; i++) Walk(group.GetChildAt(i));
-                else if (view != null)
-                    views.Add(view);
-            }
-            Walk(Device.Top?.Content);
-            return views;
-        }
+        public static List<View> Views() => Device.Views(Device.Top?.Content).Where(v => !(v is ViewGroup)).ToList();
 
         private static View Find(string key)
         {
             List<View> views = Views();
-            if (int.TryParse(key, out int n) && !key.StartsWith("\""))
+            if (int.TryParse(key, out int n))
                 return n >= 1 && n <= views.Count ? views[n - 1] : null;
             key = key.Trim('"');
             return views.FirstOrDefault(v => Shown(v) && v is TextView t && string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase));
