@@ -3,7 +3,7 @@
 # the Android host; options are handed on to the host (e.g. --cameras none).
 set -e
 cd "$(dirname "$0")"
-dotnet build ClockInOut.sln -nologo -v q >/dev/null
+dotnet build ClockInOut.sln -nologo -v q -clp:ErrorsOnly
 export MONO_IOMAP=all
 mono stubs/ClockInServer/bin/Debug/net48/ClockInServer.exe --port "${PORT:-5080}" --files server-files &
 server=$!
