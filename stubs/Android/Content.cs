@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Xml.Linq;
 using Android.Content.PM;
 
 namespace Android.Content
@@ -21,7 +20,7 @@ namespace Android.Content
             }
         }
 
-        public string PackageName => (string)XDocument.Load(Device.AppFile("Properties", "AndroidManifest.xml")).Root.Attribute("package");
+        public string PackageName => (string)Device.Manifest.Attribute("package");
 
         public PackageManager PackageManager { get; } = new PackageManager();
 
@@ -130,12 +129,11 @@ namespace Android.Content.PM
         public string VersionName { get; internal set; }
     }
 
-    /// <summary>Reads the app's Properties/AndroidManifest.xml, which stands in for the installed package.</summary>
     public class PackageManager
     {
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags) => new PackageInfo
         {
-            VersionName = (string)XDocument.Load(Device.AppFile("Properties", "AndroidManifest.xml")).Root.Attribute(Device.AndroidNs + "versionName")
+            VersionName = (string)Device.Manifest.Attribute(Device.AndroidNs + "versionName")
         };
     }
 }

@@ -157,11 +157,16 @@ namespace Android
 
         /// <summary>The name of the app's Resource.{kind} field with the value id, e.g. "txtLogs".</summary>
         public static string ResourceName(string kind, int id) =>
-            App.GetTypes().First(t => t.Name == "Resource").GetNestedType(kind).GetFields()
+            ResourceClass(kind).GetFields()
                 .FirstOrDefault(f => f.IsLiteral && (int)f.GetRawConstantValue() == id)?.Name;
 
         internal static int ResourceId(string kind, string name) =>
-            (int)App.GetTypes().First(t => t.Name == "Resource").GetNestedType(kind).GetField(name).GetRawConstantValue();
+            (int)ResourceClass(kind).GetField(name).GetRawConstantValue();
+
+        private static Type ResourceClass(string kind) => App.GetTypes().First(t => t.Name == "Resource").GetNestedType(kind);
+
+        /// <summary>The app's Properties/AndroidManifest.xml, which stands in for the installed package.</summary>
+        internal static XElement Manifest => XDocument.Load(AppFile("Properties", "AndroidManifest.xml")).Root;
 
         internal static string GetString(int id) => strings[ResourceName("String", id)];
 
