@@ -43,10 +43,17 @@ namespace Android.App
             OnResume();
         }
 
-        internal void SurfacesAvailable(int width, int height)
+        /// <summary>Makes the surfaces of its TextureViews available, or destroys those that are.</summary>
+        internal void SetSurfaces(bool available)
         {
-            foreach (TextureView view in Device.Views(Content).OfType<TextureView>())
-                view.SurfaceTextureListener?.OnSurfaceTextureAvailable(view.SurfaceTexture, width, height);
+            foreach (TextureView view in Device.Views(Content).OfType<TextureView>().Where(v => v.SurfaceAvailable != available).ToList())
+            {
+                view.SurfaceAvailable = available;
+                if (available)
+                    view.SurfaceTextureListener?.OnSurfaceTextureAvailable(view.SurfaceTexture, Device.ScreenWidth, Device.ScreenHeight);
+                else
+                    view.SurfaceTextureListener?.OnSurfaceTextureDestroyed(view.SurfaceTexture);
+            }
         }
 
         public bool RequestWindowFeature(WindowFeatures featureId) => true;

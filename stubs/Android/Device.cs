@@ -137,20 +137,31 @@ namespace Android
         internal static void Finish(Activity activity) => navigation.Add(() =>
         {
             bool wasTop = activity == Top;
+            activity.SetSurfaces(false);
             Activities.Remove(activity);
             Dialogs.RemoveAll(d => d.Context == activity);
             if (wasTop && Top != null)
+            {
                 Top.Restart();
+                ShowSurfaces(Top);
+            }
         });
 
         private static void Push(Type type)
         {
+            Top?.SetSurfaces(false);
             var activity = (Activity)Activator.CreateInstance(type);
             Activities.Add(activity);
             activity.Launch();
-            // The preview surface exists once the first frame is drawn, after the first OnResume.
-            Post(() => activity.SurfacesAvailable(ScreenWidth, ScreenHeight));
+            ShowSurfaces(activity);
         }
+
+        // A preview surface exists once a frame is drawn after OnResume, and only on the activity on top.
+        private static void ShowSurfaces(Activity activity) => Post(() =>
+        {
+            if (activity == Top)
+                activity.SetSurfaces(true);
+        });
 
         internal static string AppFile(params string[] path) =>
             Path.Combine(new[] { Path.GetDirectoryName(new Uri(App.CodeBase).LocalPath) }.Concat(path).ToArray());

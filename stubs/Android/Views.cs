@@ -151,6 +151,7 @@ namespace Android.Views
 
         public ISurfaceTextureListener SurfaceTextureListener { get; set; }
         public SurfaceTexture SurfaceTexture { get; } = new SurfaceTexture();
+        internal bool SurfaceAvailable { get; set; }
 
         public interface ISurfaceTextureListener
         {

@@ -72,18 +72,24 @@ namespace ClockInOut.Tests
             using (var kiosk = new Kiosk())
             {
                 kiosk.Launch();
-                string screen = kiosk.Do($"type 1 {kiosk.Url}", "type 2 kiosk", "type 3 kiosk-pass", "tap 5", "tap Save");
+                string screen = kiosk.Do($"type 1 {kiosk.Url}", "type 2 kiosk", "type 3 kiosk-pass", "tap Save");
 
                 Assert.Contains("== Clock-In/Out ==", screen);
-                Assert.EndsWith("\"ON\" [checked]", Kiosk.Line(screen, "ToggleButton"));
-                Configuration saved = Configuration.LoadFromFile();
-                Assert.Equal(("1", "kiosk-pass", true), (saved.TimeSheetTypeId, saved.Password, saved.EnableCamera));
+                Assert.EndsWith("[hidden]", Kiosk.Line(screen, "ToggleButton"));
                 Assert.DoesNotContain("kiosk-pass", File.ReadAllText(Path.Combine(kiosk.DataDir, "Configuration.json")));
 
                 screen = kiosk.Do("tap Administration");
                 Assert.Contains($"#txtWebAppUrl \"{kiosk.Url}\"", screen);
                 Assert.Contains("#txtPassword \"kiosk-pass\"", screen);
                 Assert.Contains("#lblTimeSheetTypeId \"1\"", screen);
+
+                screen = kiosk.Do("tap 5", "tap Save");
+                Assert.EndsWith("\"ON\" [checked]", Kiosk.Line(screen, "ToggleButton"));
+                Configuration saved = Configuration.LoadFromFile();
+                Assert.Equal(("1", "kiosk-pass", true), (saved.TimeSheetTypeId, saved.Password, saved.EnableCamera));
+                kiosk.LookUp("2001");
+                Assert.Contains("\"Maja Kovac (2001) clocked in.\" [background Green]", kiosk.Do("tap Clock IN for Maja Kovac"));
+                Assert.Single(kiosk.Server.Photos);
             }
         }
 
