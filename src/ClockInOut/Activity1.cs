@@ -758,6 +758,7 @@ namespace ClockInOut
             {
                 _camera.StopPreview();
                 _camera.Release();
+                _camera = null;
             }
             
             return true;

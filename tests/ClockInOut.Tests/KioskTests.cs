@@ -68,6 +68,7 @@ namespace ClockInOut.Tests
                 Configuration config = kiosk.Config();
                 config.ForceFrontCamera = true;
                 Assert.Contains("TextureView [camera preview running]", kiosk.Launch(config).Do());
+                Assert.Contains("TextureView [camera preview running]", kiosk.Do("tap Support", "tap Close"));
             }
         }
 
