@@ -111,7 +111,7 @@ namespace AndroidHost
             if (int.TryParse(key, out int n))
                 return n >= 1 && n <= views.Count ? views[n - 1] : null;
             key = key.Trim('"');
-            return views.FirstOrDefault(v => Shown(v) && v is TextView t && string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase));
+            return views.FirstOrDefault(v => Shown(v) && v is TextView t && !(v is EditText) && string.Equals(t.Text, key, StringComparison.OrdinalIgnoreCase));
         }
 
         private static bool Shown(View view)

@@ -36,7 +36,7 @@ namespace ClockInOut.Tests
             {
                 kiosk.Launch(kiosk.Config());
                 Assert.Contains("(that view takes no typing (no keyboard opens))", kiosk.Do("type 2 123"));
-                Assert.Contains("EditText \"129\"", kiosk.Do("tap \"1\"", "tap \"2\"", "tap \"3\"", "tap Bck", "tap \"9\""));
+                Assert.Contains("EditText \"119\"", kiosk.Do("tap \"1\"", "tap \"1\"", "tap \"3\"", "tap Bck", "tap \"9\""));
                 Assert.Contains("EditText \"\" (hint: Employee Number)", kiosk.Do("tap Bck", "tap Bck", "tap Bck", "tap Bck"));
             }
         }
