@@ -33,14 +33,14 @@ namespace Android.App
         internal void Launch()
         {
             OnCreate(null);
-            OnStart();
-            OnResume();
+            Restart();
         }
 
         internal void Restart()
         {
             OnStart();
             OnResume();
+            Device.ShowSurfaces(this);
         }
 
         /// <summary>Makes the surfaces of its TextureViews available, or destroys those that are.</summary>

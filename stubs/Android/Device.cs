@@ -141,10 +141,7 @@ namespace Android
             Activities.Remove(activity);
             Dialogs.RemoveAll(d => d.Context == activity);
             if (wasTop && Top != null)
-            {
                 Top.Restart();
-                ShowSurfaces(Top);
-            }
         });
 
         private static void Push(Type type)
@@ -153,11 +150,10 @@ namespace Android
             var activity = (Activity)Activator.CreateInstance(type);
             Activities.Add(activity);
             activity.Launch();
-            ShowSurfaces(activity);
         }
 
         // A preview surface exists once a frame is drawn after OnResume, and only on the activity on top.
-        private static void ShowSurfaces(Activity activity) => Post(() =>
+        internal static void ShowSurfaces(Activity activity) => Post(() =>
         {
             if (activity == Top)
                 activity.SetSurfaces(true);
