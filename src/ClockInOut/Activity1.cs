@@ -648,11 +648,20 @@ namespace ClockInOut
             var ci = new Android.Hardware.Camera.CameraInfo();
             deviceDeclaresFrontCamera = false;
             int cameraCount = Android.Hardware.Camera.NumberOfCameras;
-            for (int cam = 0; cam < cameraCount; cam++)
+            for (int cam = 0; cam < cameraCount && _camera == null; cam++)
             {
                 Android.Hardware.Camera.GetCameraInfo(cam, ci);
                 if (ci.Facing == Android.Hardware.CameraFacing.Front)
-                    _camera = Android.Hardware.Camera.Open(cam);
+                {
+                    try
+                    {
+                        _camera = Android.Hardware.Camera.Open(cam);
+                    }
+                    catch (Exception ex)
+                    {
+                        Plugin.SimpleLogger.CrossSimpleLogger.Current.Error("Couldn't initialize camera.", ex);
+                    }
+                }
             }
             deviceDeclaresFrontCamera = _camera != null;
             if (_camera == null && theConfig != null && theConfig.ForceFrontCamera && cameraCount > 0)
@@ -670,12 +679,13 @@ namespace ClockInOut
         }
 
         /// <summary>
-        /// Opens the camera once the preview surface exists. It sets preview rotation and width,
-        /// centres the preview, and starts it.
+        /// Opens the camera once the preview surface exists, if the configuration enables it. It
+        /// sets preview rotation and width, centres the preview, and starts it.
         /// </summary>
         public void OnSurfaceTextureAvailable(Android.Graphics.SurfaceTexture surface, int w, int h)
         {            
-            this.InitiateCamera();
+            if (theConfig != null && theConfig.EnableCamera)
+                this.InitiateCamera();
             if (_camera != null)
             {
                 // panelHeight is not used below.

@@ -20,6 +20,8 @@ namespace Android
     {
         public static string DataDir { get; set; } = Path.GetFullPath("device-data");
         public static List<CameraFacing> Cameras { get; } = new List<CameraFacing> { CameraFacing.Front };
+        /// <summary>The ids of the cameras that are open and not yet released.</summary>
+        internal static HashSet<int> OpenCameras { get; } = new HashSet<int>();
         /// <summary>Another app has taken the camera over, so TakePicture fails.</summary>
         public static bool CameraFails { get; set; }
         public static SurfaceOrientation Rotation { get; set; } = SurfaceOrientation.Rotation0;
@@ -65,6 +67,7 @@ namespace Android
             Activities.Clear();
             Dialogs.Clear();
             Browser.Clear();
+            OpenCameras.Clear();
             navigation.Clear();
             busy = 0;
         }

@@ -14,6 +14,7 @@ namespace Android.Hardware
 
     public class Camera
     {
+        private int id;
         private bool released;
 
         public bool Previewing { get; private set; }
@@ -24,9 +25,10 @@ namespace Android.Hardware
 
         public static Camera Open(int cameraId)
         {
-            if (cameraId >= Device.Cameras.Count)
+            // A camera that is open, here or in another app, can't be opened again until released.
+            if (cameraId >= Device.Cameras.Count || !Device.OpenCameras.Add(cameraId))
                 throw new Java.Lang.RuntimeException("Fail to connect to camera service");
-            return new Camera();
+            return new Camera { id = cameraId };
         }
 
         private void CheckNotReleased()
@@ -57,6 +59,8 @@ namespace Android.Hardware
 
         public void Release()
         {
+            if (!released)
+                Device.OpenCameras.Remove(id);
             released = true;
             Previewing = false;
         }

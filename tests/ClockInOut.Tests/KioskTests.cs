@@ -58,7 +58,7 @@ namespace ClockInOut.Tests
         }
 
         [Fact]
-        public void ForcedFrontCameraUsesTheRearCameraOfARearOnlyDevice()
+        public void ForcedFrontCameraUsesTheRearCameraOfARearOnlyDeviceAndTwoFrontCamerasOpenOne()
         {
             using (var kiosk = new Kiosk(server: false, cameras: new[] { CameraFacing.Back }))
             {
@@ -68,6 +68,12 @@ namespace ClockInOut.Tests
                 Configuration config = kiosk.Config();
                 config.ForceFrontCamera = true;
                 Assert.Contains("TextureView [camera preview running]", kiosk.Launch(config).Do());
+                Assert.Contains("TextureView [camera preview running]", kiosk.Do("tap Support", "tap Close"));
+
+                Device.Stop();
+                Device.Cameras.Clear();
+                Device.Cameras.AddRange(new[] { CameraFacing.Front, CameraFacing.Front });
+                kiosk.Launch(kiosk.Config());
                 Assert.Contains("TextureView [camera preview running]", kiosk.Do("tap Support", "tap Close"));
             }
         }
@@ -155,6 +161,7 @@ namespace ClockInOut.Tests
                 Assert.Contains("\"Ana Horvat (1001) clocked in. The photo could not be saved.\" [background Orange]", kiosk.Do("tap Clock IN for Ana Horvat"));
 
                 Device.Stop();
+                Device.Cameras.Add(CameraFacing.Front);
                 kiosk.Launch(kiosk.Config(enableCamera: false));
                 kiosk.LookUp("1002");
                 Assert.Contains("\"Ivan Novak (1002) clocked in.\" [background Green]", kiosk.Do("tap Clock IN for Ivan Novak"));
