@@ -47,6 +47,7 @@ namespace ClockInOut
             // StartActivity throws when no app can handle the send, so that case is caught and
             // reported.
             Intent mail = new Intent(Intent.ActionSend);
+            mail.SetType("message/rfc822");
             mail.PutExtra(Intent.ExtraEmail, new string[] { FindViewById<TextView>(Resource.Id.txtMail).Text });
             try
             {

@@ -71,7 +71,7 @@ namespace Android.App
             if (intent.Action == Intent.ActionView && intent.Data != null)
                 Device.Browser.Add(intent.Data.ToString());
             else
-                throw new ActivityNotFoundException($"No Activity found to handle Intent {{ act={intent.Action} }}");
+                throw new ActivityNotFoundException($"No Activity found to handle Intent {{ act={intent.Action} typ={intent.Type} }}");
         }
 
         public void Finish() => Device.Finish(this);

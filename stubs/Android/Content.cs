@@ -89,6 +89,7 @@ namespace Android.Content
 
         public string Action { get; }
         public Android.Net.Uri Data { get; }
+        public string Type { get; private set; }
         public Dictionary<string, object> Extras { get; } = new Dictionary<string, object>();
 
         public Intent(string action)
@@ -99,6 +100,12 @@ namespace Android.Content
         public Intent(string action, Android.Net.Uri uri) : this(action)
         {
             Data = uri;
+        }
+
+        public Intent SetType(string type)
+        {
+            Type = type;
+            return this;
         }
 
         public Intent PutExtra(string name, string[] value)
