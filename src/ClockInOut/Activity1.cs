@@ -65,8 +65,8 @@ namespace ClockInOut
         private PageStatus pageStatus;
         private EmployeeClockIn currentEmployee;
         /// <summary>
-        /// Set only after a successful clock in/out. Any later Reset, Lookup or Clock press clears
-        /// it, so the delayed auto-clear does not wipe a new user's entry.
+        /// Set only after a successful clock in/out. Any later key, Reset, Lookup or Clock press
+        /// clears it, so the delayed auto-clear does not wipe a new user's entry.
         /// </summary>
         private bool _autoClearPossible = false;
         private bool adminOpened = false;
@@ -345,6 +345,7 @@ namespace ClockInOut
         /// </summary>
         private void KeyboardBtn_Click(object sender, EventArgs e)
         {
+            this._autoClearPossible = false;
             var txt = this.txtEmployeeNumber.Text;
             if (sender is Button)
             {
@@ -610,7 +611,7 @@ namespace ClockInOut
                         // Elapsed time is measured against local now, so the server's start time
                         // is compared in the device's local clock.
                         TimeSpan timeElapsed = DateTime.Now -  Utilities.ConvertIsoDateTimeToDateTime(employee.ClockInStartDateIso);
-                        string timeElapsedString = $"{timeElapsed.Hours.ToString().PadLeft(2,'0')}:{timeElapsed.Minutes.ToString().PadLeft(2, '0')}:{timeElapsed.Seconds.ToString().PadLeft(2, '0')}";
+                        string timeElapsedString = $"{((int)timeElapsed.TotalHours).ToString().PadLeft(2,'0')}:{timeElapsed.Minutes.ToString().PadLeft(2, '0')}:{timeElapsed.Seconds.ToString().PadLeft(2, '0')}";
                         txt = string.Format(this.GetString(Resource.String.jp_current_clockin), employee.Title, employee.EmployeeNumber, timeElapsedString);
                         SwitchStatus(PageStatus.EmployeeFoundClockActive, employee);
                     }
@@ -896,7 +897,7 @@ namespace ClockInOut
                             EmployeeUserId = Convert.ToInt64(this.currentEmployee.LoginUserID),
                             IsActive = true,
                             Photo = image,
-                            PhotoExtension = "png",
+                            PhotoExtension = "jpg",
                             PhotoName = "",
                             TimeSheetId = Convert.ToInt64(savedTimeSheet.Id),
                             UpdatedDateIso = Utilities.ConvertDateTimeToIsoDateTime(DateTime.Now)

@@ -269,8 +269,10 @@ namespace ClockInOut
             {
                 loginResult = await api.Login();
             }
-            catch
+            catch (Exception ex)
             {
+                CrossSimpleLogger.Current.Error("CheckConnection", ex);
+                errorMessage = ex.Message;
                 loginResult = false;
             }
 
