@@ -360,19 +360,25 @@ namespace ClockInClient.Win.Classes
             // read or deleted.
             log4net.LogManager.Shutdown();
 
-            // An empty file name, when no FileAppender exists, makes ReadAllText throw before
-            // logging is reconfigured, leaving log4net shut down.
-            string content = File.ReadAllText(fileName);
-
-            if (purgeFile && File.Exists(fileName))
+            // An empty file name, when no FileAppender exists, makes ReadAllText throw; logging is
+            // reconfigured all the same.
+            string content;
+            try
             {
-                File.Delete(fileName);
-            }
+                content = File.ReadAllText(fileName);
 
-            // Reconfiguration always reads log4net.config from the entry assembly's directory,
-            // whatever configuration was used before.
-            XmlConfigurator.Configure(new System.IO.FileInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\log4net.config"));
-            Info(ModuleName, "Log4net restarted after reading the log file.");
+                if (purgeFile && File.Exists(fileName))
+                {
+                    File.Delete(fileName);
+                }
+            }
+            finally
+            {
+                // Reconfiguration always reads log4net.config from the entry assembly's directory,
+                // whatever configuration was used before.
+                XmlConfigurator.Configure(new System.IO.FileInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\log4net.config"));
+                Info(ModuleName, "Log4net restarted after reading the log file.");
+            }
 
             return content;
         }
@@ -382,11 +388,16 @@ namespace ClockInClient.Win.Classes
             string fileName = GetCurrentFileName();
             log4net.LogManager.Shutdown();
 
-            // If deletion fails the exception propagates and logging stays shut down.
-            File.Delete(fileName);
-
-            XmlConfigurator.Configure(new System.IO.FileInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\log4net.config"));
-            Info(ModuleName, "Log4net restarted after deleting log file.");
+            // If deletion fails the exception propagates, after logging is reconfigured.
+            try
+            {
+                File.Delete(fileName);
+            }
+            finally
+            {
+                XmlConfigurator.Configure(new System.IO.FileInfo(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location) + "\\log4net.config"));
+                Info(ModuleName, "Log4net restarted after deleting log file.");
+            }
         }
         #endregion
     }
