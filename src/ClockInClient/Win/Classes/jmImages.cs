@@ -121,12 +121,18 @@ namespace ClockInClient.Win.Classes
             // not be either input file.
             Image imgWatermark = new Bitmap(srcWaterMarkFile);
 
-            AddWaterMarkMem(bmpMain, imgWatermark, xCoord, yCoord, va, ha);
+            try
+            {
+                AddWaterMarkMem(bmpMain, imgWatermark, xCoord, yCoord, va, ha);
 
 
-            bmpMain.Save(strOutputFile, outputFormat);
-            // Disposal is skipped if watermarking or saving throws.
-            bmpMain.Dispose(); imgWatermark.Dispose();
+                bmpMain.Save(strOutputFile, outputFormat);
+            }
+            finally
+            {
+                // Disposed also when watermarking or saving throws.
+                bmpMain.Dispose(); imgWatermark.Dispose();
+            }
 
         }
         /// <summary>
