@@ -25,7 +25,7 @@ namespace Android.Hardware
 
         public static Camera Open(int cameraId)
         {
-            // A camera that is open, here or in another app, can't be opened again until released.
+            // An open camera can't be opened again until it is released.
             if (cameraId >= Device.Cameras.Count || !Device.OpenCameras.Add(cameraId))
                 throw new Java.Lang.RuntimeException("Fail to connect to camera service");
             return new Camera { id = cameraId };
