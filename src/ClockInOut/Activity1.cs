@@ -88,7 +88,7 @@ namespace ClockInOut
         /// Rebuilds both button rows and stacks them in the given orientation. Views are removed
         /// first because a view can have only one parent.
         /// </summary>
-        private void accomplishMainPanel(Orientation orientation)
+        private void ArrangeMainPanel(Orientation orientation)
         {
             mainPanel1.RemoveAllViews();
             mainPanel1.SetGravity(GravityFlags.Center);
@@ -121,7 +121,7 @@ namespace ClockInOut
             // The non-short-circuit & and | evaluate every width. The 10 px margin keeps a row
             // that only just fits from being treated as fitting. For example, 1000 px of buttons
             // in a 1005 px wrapper goes vertical.
-            bool panel2not_fit_panel1 = !(totalWidth < mainWrapper.Width - 10 &
+            bool mainPanelNotFit = !(totalWidth < mainWrapper.Width - 10 &
                 btnReset.Width != 0 &
                 txtEmployeeNumber.Width != 0 &
                 btnLookup.Width != 0 &
@@ -130,32 +130,32 @@ namespace ClockInOut
                 btnClockInOut.Width == 0;
                 
             bool keyboardNotFit = false;
-            bool uninializediew = false;
-            int wkk = 0;
+            bool uninitializedView = false;
+            int keyboardWidth = 0;
             // The keyboard always has exactly two rows, built in SetupKeyboard, so children 0 and
             // 1 are both LinearLayouts.
             for (int i = 0; i <= 1; i++)
             {
-                LinearLayout lr = keyboard.GetChildAt(i) as LinearLayout;
-                for (int j = 0; j <= lr.ChildCount - 1; j++)
+                LinearLayout row = keyboard.GetChildAt(i) as LinearLayout;
+                for (int j = 0; j <= row.ChildCount - 1; j++)
                 {
-                    int vw = lr.GetChildAt(j).Width;
-                    uninializediew = uninializediew || vw == 0;                    
-                    wkk += vw;
+                    int keyWidth = row.GetChildAt(j).Width;
+                    uninitializedView = uninitializedView || keyWidth == 0;                    
+                    keyboardWidth += keyWidth;
                 }
             }
             // The keypad stacks its rows vertically when the keys are wider than the wrapper less
             // 10 px, or when any key is not measured yet.
-            keyboardNotFit = wkk >= mainWrapper.Width - 10 | uninializediew;
+            keyboardNotFit = keyboardWidth >= mainWrapper.Width - 10 | uninitializedView;
             if (keyboardNotFit)
                 keyboard.Orientation = Orientation.Vertical;
             else
                 keyboard.Orientation = Orientation.Horizontal;
 
-            if (panel2not_fit_panel1)
-                this.accomplishMainPanel(Orientation.Vertical);
+            if (mainPanelNotFit)
+                this.ArrangeMainPanel(Orientation.Vertical);
             else
-                this.accomplishMainPanel(Orientation.Horizontal);
+                this.ArrangeMainPanel(Orientation.Horizontal);
         }
 
         /// <summary>
@@ -388,10 +388,10 @@ namespace ClockInOut
         /// </summary>
         private void LoadConfiguration()
         {
-            long lastTimeoutDisplayed = 0;
+            long adminLastDisplayed = 0;
             var prefs = Application.Context.GetSharedPreferences("ClockInOutPrefs", FileCreationMode.Private);
             if (prefs.Contains("adminLastDisplayed"))
-                lastTimeoutDisplayed = prefs.GetLong("adminLastDisplayed", 0);
+                adminLastDisplayed = prefs.GetLong("adminLastDisplayed", 0);
 
             theConfig = Configuration.LoadFromFile();
             ApplyConfiguration(theConfig);
@@ -400,12 +400,12 @@ namespace ClockInOut
             {
                 // A stored value of 0 means the admin screen was never shown, so it is displayed
                 // at once.
-                bool readyToDisplay = lastTimeoutDisplayed == 0 ? true : false;
+                bool readyToDisplay = adminLastDisplayed == 0 ? true : false;
                 if (!readyToDisplay)
                 {
                     // Ticks are 100 ns units. For example, 3,000,000,000 ticks is 300 s, which is
                     // 5 minutes and still not more than 5.
-                    TimeSpan elapsed = new TimeSpan(DateTime.UtcNow.Ticks - lastTimeoutDisplayed);
+                    TimeSpan elapsed = new TimeSpan(DateTime.UtcNow.Ticks - adminLastDisplayed);
                     readyToDisplay = (elapsed.TotalMinutes > 5);
                 }
                 if (readyToDisplay)
@@ -474,7 +474,7 @@ namespace ClockInOut
             btnSupport.SetPadding(12, 1, 12, 1);
             btnSupport.Click += BtnSupport_Click;
 
-            accomplishMainPanel(Orientation.Horizontal);
+            ArrangeMainPanel(Orientation.Horizontal);
 
             SetupKeyboard();
 
@@ -694,18 +694,18 @@ namespace ClockInOut
                 int containerWidth = mainWrapper.Width;
                 var rotation = this.WindowManager.DefaultDisplay.Rotation;
                 int degrees = 0;
-                bool uncheckCamera = false;
-                // Rotation0 and Rotation180 set uncheckCamera, which selects the narrower 4:3
+                bool portrait = false;
+                // Rotation0 and Rotation180 are portrait, which selects the narrower 4:3
                 // width cap below.
                 switch (rotation)
                 {
                     case SurfaceOrientation.Rotation0:
                         degrees = 90;
-                        uncheckCamera = true;
+                        portrait = true;
                         break;
                     case SurfaceOrientation.Rotation180:
                         degrees = 180;
-                        uncheckCamera = true;
+                        portrait = true;
                         break;
                     case SurfaceOrientation.Rotation270:
                         degrees = 180;
@@ -717,7 +717,7 @@ namespace ClockInOut
 
                 _camera.SetDisplayOrientation(degrees);
 
-                if (uncheckCamera)
+                if (portrait)
                 {                    
                     // The width is capped at about 4:3 of the height. For example, 800x480 gives
                     // 1.67, so w becomes 640.
@@ -811,7 +811,7 @@ namespace ClockInOut
                             requiredWidth = Convert.ToInt32(Math.Round(200.0 * (double)bitmap.Width / bitmap.Height));
                         }
 
-                        using (Bitmap bitmapScalled = Bitmap.CreateScaledBitmap(bitmap, requiredWidth, requiredHeight, true))
+                        using (Bitmap bitmapScaled = Bitmap.CreateScaledBitmap(bitmap, requiredWidth, requiredHeight, true))
                         using (var ms = new System.IO.MemoryStream())
                         {
                             var rotation = this.WindowManager.DefaultDisplay.Rotation;
@@ -825,13 +825,13 @@ namespace ClockInOut
                             {
                                 Matrix matrix = new Matrix();
                                 matrix.PostRotate(degrees);
-                                Bitmap rotatedBitmap = Bitmap.CreateBitmap(bitmapScalled, 0, 0, bitmapScalled.Width, bitmapScalled.Height, matrix, true);
+                                Bitmap rotatedBitmap = Bitmap.CreateBitmap(bitmapScaled, 0, 0, bitmapScaled.Width, bitmapScaled.Height, matrix, true);
                                 // JPEG quality 90 of 100.
                                 rotatedBitmap.Compress(Bitmap.CompressFormat.Jpeg, 90, ms);
                             }
                             else
                             {                            
-                                bitmapScalled.Compress(Bitmap.CompressFormat.Jpeg, 90, ms);
+                                bitmapScaled.Compress(Bitmap.CompressFormat.Jpeg, 90, ms);
                             }
                             byte[] bitmapData = ms.ToArray();
                             image = bitmapData;
