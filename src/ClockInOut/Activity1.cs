@@ -236,7 +236,7 @@ namespace ClockInOut
                 btnLookup.Enabled = true;
                 btnClockInOut.Enabled = false;
                 btnReset.Enabled = true;
-                btnClockInOut.Text = GetString(Resource.String.jp_IN_OUT); ;
+                btnClockInOut.Text = GetString(Resource.String.jp_IN_OUT);
             }
             else if(targetStatus == PageStatus.EmployeeClockedInOut)
             {
@@ -328,7 +328,7 @@ namespace ClockInOut
 
                 // Digits and backspace share one handler, which tells them apart by the button
                 // text.
-                btnKeyboard.Click += KeyboardBtn_Click; ;
+                btnKeyboard.Click += KeyboardBtn_Click;
             }
             var backspaceButton = new Button(this.ApplicationContext);
             backspaceButton.Text = "Bck";
@@ -400,7 +400,7 @@ namespace ClockInOut
             {
                 // A stored value of 0 means the admin screen was never shown, so it is displayed
                 // at once.
-                bool readyToDisplay = adminLastDisplayed == 0 ? true : false;
+                bool readyToDisplay = adminLastDisplayed == 0;
                 if (!readyToDisplay)
                 {
                     // Ticks are 100 ns units. For example, 3,000,000,000 ticks is 300 s, which is
@@ -689,8 +689,6 @@ namespace ClockInOut
                 this.InitiateCamera();
             if (_camera != null)
             {
-                // panelHeight is not used below.
-                int panelHeight = mainWrapper.Height - mainPanel.Height - keyboard.Height;
                 int containerWidth = mainWrapper.Width;
                 var rotation = this.WindowManager.DefaultDisplay.Rotation;
                 int degrees = 0;
@@ -721,22 +719,22 @@ namespace ClockInOut
                 {                    
                     // The width is capped at about 4:3 of the height. For example, 800x480 gives
                     // 1.67, so w becomes 640.
-                    double arHw = ((double)w / (double)h);
+                    double arHw = (double)w / h;
                     if(arHw > 1.3334)
-                        w = Convert.ToInt32(Math.Round((double)((double)h * 1.3334)));
+                        w = Convert.ToInt32(Math.Round(h * 1.3334));
                 }
                 else
                 {
                     // The width is capped at about 5:3 of the height. For example, 1280x720 gives
                     // 1.78, so w becomes 1200.
-                    double arHw = ((double)w / (double)h);
+                    double arHw = (double)w / h;
                     if (arHw > 1.6667)
-                        w = Convert.ToInt32(Math.Round((double)((double)h * 1.6667)));
+                        w = Convert.ToInt32(Math.Round(h * 1.6667));
                 }
 
                 // Only left padding is applied, and it centres the preview. For example, a 1280 px
                 // container with w = 1200 gives 40.
-                int containerPaddingLeftRight = Convert.ToInt32(Math.Round((double)((double)(containerWidth - w) / 2)));
+                int containerPaddingLeftRight = Convert.ToInt32(Math.Round((double)(containerWidth - w) / 2));
                 cameraContainer.SetPadding(containerPaddingLeftRight, 0, 0, 0);
 
                 _textureView.LayoutParameters = new FrameLayout.LayoutParams(w, h);
@@ -803,12 +801,12 @@ namespace ClockInOut
                         if (bitmap.Width > bitmap.Height)
                         {
                             requiredWidth = 200;
-                            requiredHeight = Convert.ToInt32(Math.Round(200.0 * (double)bitmap.Height / bitmap.Width));
+                            requiredHeight = Convert.ToInt32(Math.Round(200.0 * bitmap.Height / bitmap.Width));
                         }
                         else
                         { 
                             requiredHeight = 200;
-                            requiredWidth = Convert.ToInt32(Math.Round(200.0 * (double)bitmap.Width / bitmap.Height));
+                            requiredWidth = Convert.ToInt32(Math.Round(200.0 * bitmap.Width / bitmap.Height));
                         }
 
                         using (Bitmap bitmapScaled = Bitmap.CreateScaledBitmap(bitmap, requiredWidth, requiredHeight, true))
@@ -833,8 +831,7 @@ namespace ClockInOut
                             {                            
                                 bitmapScaled.Compress(Bitmap.CompressFormat.Jpeg, 90, ms);
                             }
-                            byte[] bitmapData = ms.ToArray();
-                            image = bitmapData;
+                            image = ms.ToArray();
                         }
                     }
                 }                        
@@ -903,7 +900,7 @@ namespace ClockInOut
                             UpdatedDateIso = Utilities.ConvertDateTimeToIsoDateTime(DateTime.Now)
                         };
                         Plugin.SimpleLogger.CrossSimpleLogger.Current.Info($"Submitting SetTimeSheetPhoto for employee {this.currentEmployee}");
-                        var savedPhoto = await this.apiConnector.SubmitTimeSheetPhoto(setPhoto);
+                        await this.apiConnector.SubmitTimeSheetPhoto(setPhoto);
                         tsPhotoSaved = true;
                         Plugin.SimpleLogger.CrossSimpleLogger.Current.Info("TimeSheetPhoto submitted.");
                     }
@@ -942,7 +939,7 @@ namespace ClockInOut
                     // This is a one-shot timer: 10000 ms delay, period 0. The callback runs off
                     // the UI thread, so the form is cleared through RunOnUiThread, and only if no
                     // one has pressed a button since.
-                    System.Threading.Timer _timer = new System.Threading.Timer((o) => {
+                    new System.Threading.Timer((o) => {
                         RunOnUiThread(
                             () =>
                             {

@@ -116,8 +116,7 @@ namespace ClockInOut
 
         private void btnViewLogs_Click(object sender, EventArgs e)
         {
-            String logsHere = CrossSimpleLogger.Current.GetAllLogContent();
-            txtLogs.Text = logsHere;
+            txtLogs.Text = CrossSimpleLogger.Current.GetAllLogContent();
             pnlLogs.Visibility = ViewStates.Visible;
         }
 
