@@ -30,12 +30,12 @@ namespace ClockInClient.Win.Classes
         /// <summary>
         /// Gets the ServerUrl.
         /// </summary>
-        public static string ServerUrl => (ConfigurationManager.AppSettings)["ServerUrl"];
+        public static string ServerUrl => ConfigurationManager.AppSettings["ServerUrl"];
 
         /// <summary>
         /// Gets the Username.
         /// </summary>
-        public static string Username => (ConfigurationManager.AppSettings)["Username"];
+        public static string Username => ConfigurationManager.AppSettings["Username"];
 
         /// <summary>
         /// Gets the Password.
@@ -45,7 +45,7 @@ namespace ClockInClient.Win.Classes
             get
             {
                 // Read on every access, so a value saved and refreshed by Save is seen at once.
-                var pwd = (ConfigurationManager.AppSettings)["Password"];
+                var pwd = ConfigurationManager.AppSettings["Password"];
                 if (!string.IsNullOrEmpty(pwd))
                 {
                     try
@@ -69,12 +69,12 @@ namespace ClockInClient.Win.Classes
         /// <summary>
         /// Gets the RegularTimeId.
         /// </summary>
-        public static string RegularTimeId => (ConfigurationManager.AppSettings)["RegularTimeId"];
+        public static string RegularTimeId => ConfigurationManager.AppSettings["RegularTimeId"];
 
         /// <summary>
         /// Gets the PreferredCameraName.
         /// </summary>
-        public static string PreferredCameraName => (ConfigurationManager.AppSettings)["PreferredCameraName"];
+        public static string PreferredCameraName => ConfigurationManager.AppSettings["PreferredCameraName"];
 
         /// <summary>
         /// Returns true if all required configuration values are set.

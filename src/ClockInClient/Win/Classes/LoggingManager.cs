@@ -6,7 +6,6 @@ namespace ClockInClient.Win.Classes
     using System.Linq;
     using System.Reflection;
     using System.Text;
-    using ClockInClient.Win.Classes;
     using log4net;
     using log4net.Appender;
     using log4net.Config;
@@ -321,10 +320,10 @@ namespace ClockInClient.Win.Classes
         private static ILog GetLogger(string module)
         {
             // check log4net repository
-            ILog log2 = log4net.LogManager.Exists("*");
-            if (log2 != null)
+            ILog wildcardLogger = log4net.LogManager.Exists("*");
+            if (wildcardLogger != null)
             {
-                return log2;
+                return wildcardLogger;
             }
 
             // if we already have log for this module - no need create a new one

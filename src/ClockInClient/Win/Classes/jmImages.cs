@@ -56,7 +56,7 @@ namespace ClockInClient.Win.Classes
             {
                 //Middle
 
-                yCoord = Convert.ToInt32(Math.Round(Convert.ToDouble((imgMain.Height - imgWatermark.Height) / 2)));
+                yCoord = (imgMain.Height - imgWatermark.Height) / 2;
                 // A watermark taller than the main image is pinned to the top edge instead of
                 // being placed at a negative offset.
                 if (yCoord < 0) yCoord = 0;
@@ -69,14 +69,14 @@ namespace ClockInClient.Win.Classes
             else if (va == VerticalAlign.Bottom)
             {
                 // Places the watermark flush with the bottom edge: 480 - 64 gives y = 416.
-                yCoord = Convert.ToInt32(Math.Round(Convert.ToDouble((imgMain.Height - imgWatermark.Height))));
+                yCoord = imgMain.Height - imgWatermark.Height;
                 if (yCoord < 0) yCoord = 0;
             }
 
             if (ha == HorizontalAlign.Center)
             {
                 // Same truncating halving as the vertical case: (640 - 101) / 2 gives 269.
-                xCoord = Convert.ToInt32(Math.Round(Convert.ToDouble((imgMain.Width - imgWatermark.Width) / 2)));
+                xCoord = (imgMain.Width - imgWatermark.Width) / 2;
                 if (xCoord < 0) xCoord = 0;
             }
             else if (ha == HorizontalAlign.Left)
@@ -85,7 +85,7 @@ namespace ClockInClient.Win.Classes
             }
             else if (ha == HorizontalAlign.Right)
             {
-                xCoord = Convert.ToInt32(Math.Round(Convert.ToDouble((imgMain.Width - imgWatermark.Width))));
+                xCoord = imgMain.Width - imgWatermark.Width;
                 if (xCoord < 0) xCoord = 0;
             }
 
@@ -162,14 +162,12 @@ namespace ClockInClient.Win.Classes
                 // Example: 1600x1200 into 800x800 gives factors 0.5 and 0.333, so width 800 and
                 // height 1200 * 0.5 = 600.
                 newWidth = (int)Math.Round(Width); //round for truncating long decimals 
-                newHeight = Convert.ToInt32(Math.Round(Convert.ToDouble(Source.Height) * (Convert.ToDouble(Width) / Convert.ToDouble(Source.Width))));
+                newHeight = Convert.ToInt32(Math.Round(Source.Height * (Width / Source.Width)));
             }
             else
             {
                 newHeight = (int)Math.Round(Height);
-                // Here Source.Width is multiplied as a double, so the rounding applies to the full
-                // product.
-                newWidth = Convert.ToInt32(Math.Round(Convert.ToDouble(Source.Width * (Convert.ToDouble(Height) / Convert.ToDouble(Source.Height)))));
+                newWidth = Convert.ToInt32(Math.Round(Source.Width * (Height / Source.Height)));
             }
 
             // Create new bitmap
@@ -207,14 +205,14 @@ namespace ClockInClient.Win.Classes
             Image sourceImg = Image.FromFile(SrcFile);
             // The second reference lets the finally block see which object is current after
             // ReduceImageMem may replace it.
-            Image imgToUpdata = sourceImg;
+            Image imgToUpdate = sourceImg;
 
             try
             {
 
-                ReduceImageMem(ref imgToUpdata, Width, Height);
+                ReduceImageMem(ref imgToUpdate, Width, Height);
                 if (File.Exists(TargetFile)) File.Delete(TargetFile);
-                imgToUpdata.Save(TargetFile, outputFormat);
+                imgToUpdate.Save(TargetFile, outputFormat);
 
 
 
@@ -223,7 +221,7 @@ namespace ClockInClient.Win.Classes
             {
                 // When no resize happened both references are the same object and it is disposed
                 // twice; when one did, sourceImg was already disposed inside ReduceImageMem.
-                imgToUpdata.Dispose();
+                imgToUpdate.Dispose();
                 sourceImg.Dispose();
             }
 
@@ -244,8 +242,7 @@ namespace ClockInClient.Win.Classes
                     byte[] imageBytes = m.ToArray();
 
                     // Convert byte[] to Base64 String
-                    string base64String = Convert.ToBase64String(imageBytes);
-                    return base64String;
+                    return Convert.ToBase64String(imageBytes);
                 }
             }
         }
